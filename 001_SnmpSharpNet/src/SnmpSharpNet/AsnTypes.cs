@@ -1,0 +1,47 @@
+namespace Solderex.Core.Snmp.Engine
+{
+	/// <summary>
+	/// Summary description for AsnTypes.
+	/// </summary>
+    /// <remarks>
+    /// Enumeration of the ASN.1 Types For easy reference
+    /// </remarks>
+    public enum AsnTypes
+    {
+        EoL = 0x00,
+        Integer = 0x02,
+        BitString = 0x03,
+        OctetString = 0x04,
+        Null = 0x05,
+        ObjectId = 0x06,
+        Sequence = 0x10,
+        Constructor = 0x20,
+        IpAddress = 0x40,
+        Counter32 = 0x41,
+        Gauge32 = 0x42,
+        TimeTicks = 0x43,
+		Opaque= 0x44,
+        NsapAddress = 0x45,
+        Counter64 = 0x46,
+        UInteger32 = 0x47,
+
+        GetRequestMessage       = 0xa0,
+		GetNextRequestMessage   = 0xa1,
+        GetResponseMessage      = 0xa2,
+        SetRequestMessage       = 0xa3,
+        TrapRequestMessage      = 0xa4,
+        GetBulkRequestMessage   = 0xa5,
+        InformMessage			= 0xa6,
+        TrapRequestMessageV2    = 0xa7,
+        ReportMessage			= 0xa8,
+
+        NoSuchObject      = 0x80,
+        NoSuchInstance    = 0x81,
+        EndOfView         = 0x82,
+
+        Context = 0xFF,
+
+        Minus1 = unchecked((int)0xffffffff),
+        Application = unchecked((int)0xFFFFFFFE)
+    }
+}
