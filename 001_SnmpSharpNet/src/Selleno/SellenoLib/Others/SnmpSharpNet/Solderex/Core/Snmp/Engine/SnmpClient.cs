@@ -72,7 +72,7 @@ namespace Solderex.Core.Snmp.Engine
         {
             m_CommandSocket.Bind(LocalEndPoint);
             RemoteEndPoint = new IPEndPoint(IPAddress.Parse(aAddress), aPort);
-            m_CommandSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, new byte[] { 1 });
+            m_CommandSocket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
         }
 
         #region IDisposable Members

@@ -108,10 +108,6 @@ namespace Solderex.Core.Snmp.Engine
 
                     // Go and fire an event
                     FireMessageReceived(this, message, (IPEndPoint)endpoint);
-
-                    // Set up to receive again
-                    endpoint = new IPEndPoint(IPAddress.Any, 0);
-                    m_Socket.BeginReceiveFrom(m_Buffer, 0, m_Buffer.Length, SocketFlags.None, ref endpoint, new System.AsyncCallback(OnReceiveFrom), null);
                 }
                     
             }
@@ -119,6 +115,13 @@ namespace Solderex.Core.Snmp.Engine
             {
                 // Tell somebody about it
                 FireAgentException(this, e);
+            }
+
+            // Set up to receive again, after an unreadable datagram too
+            if (m_Socket != null)
+            {
+                EndPoint endpoint = new IPEndPoint(IPAddress.Any, 0);
+                m_Socket.BeginReceiveFrom(m_Buffer, 0, m_Buffer.Length, SocketFlags.None, ref endpoint, new System.AsyncCallback(OnReceiveFrom), null);
             }
         }
         /// <summary>
