@@ -196,7 +196,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			try
 			{
 				//Load Categories file
-				string CategoriesXmlPath=ApplicationPath+"\\SNMP Dumps Cache\\Categories.xml";
+				string CategoriesXmlPath=ApplicationPath+"/SNMP Dumps Cache/Categories.xml";
 				Console.Out.WriteLine("[5]Loading categories from: "+CategoriesXmlPath);
 				doc.Load(CategoriesXmlPath);
 				if (!doc.DocumentElement.Name.Equals("JSSNMPDEVICESIMULATOR"))
@@ -204,7 +204,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 				//Load each dump accordingly to categories file
 				foreach (XmlElement dumpElement in doc.DocumentElement.ChildNodes)
 				{
-					string DumpFilePath=ApplicationPath+"\\SNMP Dumps Cache\\Dumps\\"+dumpElement.GetAttribute("path");
+					string DumpFilePath=ApplicationPath+"/SNMP Dumps Cache/Dumps/"+dumpElement.GetAttribute("path");
 					Console.Out.WriteLine("[5]Loading Snmp Dump in file: "+DumpFilePath);
 					if (File.Exists(DumpFilePath))
 					{
@@ -262,7 +262,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 					doc.DocumentElement.AppendChild(element);
 				}
 			}
-			doc.Save(ApplicationPath+"\\Users\\"+User+"\\Configuration.xml");
+			doc.Save(ApplicationPath+"/Users/"+User+"/Configuration.xml");
 		}
 
 		public bool StartSimulation(string IP)
@@ -346,7 +346,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 				dumps.Remove(model);
 
 				//Remove entry from XML Categories file.
-				string CategoriesXmlPath=ApplicationPath+"\\SNMP Dumps Cache\\Categories.xml";
+				string CategoriesXmlPath=ApplicationPath+"/SNMP Dumps Cache/Categories.xml";
 				XmlDocument doc=new XmlDocument();
 				if (File.Exists(CategoriesXmlPath))
 				{	
@@ -390,14 +390,14 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			{
 				Console.Out.WriteLine(String.Format("[5]Adding SNMP Dump, Category: {0}, Model: {1}",category,model));
 				//Save file to the cache
-				string fileName=FileName.Substring(FileName.LastIndexOf("\\")+1);
+				string fileName=Path.GetFileName(FileName);
 				if (!File.Exists(SNMPDumpsCacheFolder+fileName))
 					File.Copy(FileName,SNMPDumpsCacheFolder+fileName);
 				//Register filename, add to models hashtable.			
 				models.Add(model,fileName);
 
 				//Add entry to XML Categories file.
-				string CategoriesXmlPath=ApplicationPath+"\\SNMP Dumps Cache\\Categories.xml";
+				string CategoriesXmlPath=ApplicationPath+"/SNMP Dumps Cache/Categories.xml";
 				XmlDocument doc2=new XmlDocument();
 				if (File.Exists(CategoriesXmlPath))
 				{	doc2.Load(CategoriesXmlPath);}
@@ -440,7 +440,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			SnmpDump dump=(SnmpDump)SNMPDumps[User+"|"+Category+"|"+Model];
 			Console.Out.WriteLine(String.Format("[2]Saving User: {0}, Category: {1}, Model{2}, to file: {3}",User,Category,Model,fileName));
 			if (dump.Modified)
-				dump.Save(ApplicationPath+"\\Users\\"+User+"\\SNMP Dumps\\"+fileName);
+				dump.Save(ApplicationPath+"/Users/"+User+"/SNMP Dumps/"+fileName);
 		}
 
 		public bool IsDumpModified (string User,string Category, string Model)
@@ -550,6 +550,8 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			if (!this._SNMPDumps.ContainsKey(User+"|"+Category+"|"+Model))
 				return null;
 			SnmpDump dump=(SnmpDump)_SNMPDumps[User+"|"+Category+"|"+Model];
+			if (dump.GetVar(OID)==null)
+				return null;
 			SerializableSnmpVar var=new SerializableSnmpVar();
 			var.Average = dump.GetVar(OID).Average;
 			var.Count = dump.GetVar(OID).Count;
@@ -649,6 +651,9 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 				Console.Out.WriteLine("[8]Adding IP Address: "+addres.ToString());
 				_IPAddresses.Add(addres.ToString());
 			}
+			// Mono leaves loopback out of the host name's addresses: keep it, for a manager on this machine
+			if (!_IPAddresses.Contains(IPAddress.Loopback.ToString()))
+				_IPAddresses.Add(IPAddress.Loopback.ToString());
 			Console.Out.WriteLine("[3]IP Addresses addition finished");
 		}
 
@@ -656,9 +661,9 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 		{
 			Console.Out.WriteLine("[3]Loading users configuration");
 			XmlDocument doc=new XmlDocument();
-			if (!File.Exists(ApplicationPath+"\\Users\\Users.xml"))
+			if (!File.Exists(ApplicationPath+"/Users/Users.xml"))
 				throw (new Exception("Users configuration document not found"));
-			doc.Load(ApplicationPath+"\\Users\\Users.xml");
+			doc.Load(ApplicationPath+"/Users/Users.xml");
 			
 			if (!doc.DocumentElement.Name.Equals("SNMPDeviceSimulatorUsersConfig"))
 				throw (new Exception("Wrong configuration file."));
@@ -701,7 +706,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 		private bool LoadSNMPDump(string User, string FileName, string Category, string Model, bool AutoLoad)
 		{
 			Console.Out.WriteLine("[3]Loading snmp dump");
-			string path=ApplicationPath+"\\Users\\"+User+"\\SNMP Dumps\\";
+			string path=ApplicationPath+"/Users/"+User+"/SNMP Dumps/";
 			if (!File.Exists(path+FileName))
 			{
 				if (File.Exists(SNMPDumpsCacheFolder+FileName))
@@ -715,7 +720,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			}
 			
 			SnmpDump dump;
-			FileName=ApplicationPath+"\\Users\\"+User+"\\SNMP Dumps\\"+FileName;
+			FileName=ApplicationPath+"/Users/"+User+"/SNMP Dumps/"+FileName;
 			Console.Out.WriteLine("[4]Loading: "+FileName);
 			if (this.SNMPDumps.ContainsKey(User+"|"+Category+"|"+Model))
 				return false;
@@ -738,7 +743,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			Console.Out.WriteLine("[1]Starting Snmp Device simulator");
 			
 			ApplicationPath=Application.StartupPath;
-			this._SNMPDumpsCacheFolder=ApplicationPath+"\\SNMP Dumps Cache\\Dumps\\";
+			this._SNMPDumpsCacheFolder=ApplicationPath+"/SNMP Dumps Cache/Dumps/";
 
 			this.LoadIpAddressesThread.Start();
 			this.LoadUsersConfiguration();

@@ -21,14 +21,14 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			string ValueSet = "";
 			for (int Ctr = 0; Ctr < this._Values.Count; Ctr++)
 			{
-				ValueSet += String.Format("<JSVALUE hexa=\"{0}\" value=\"{1}\"/>", ((SNMPVarValue)_Values[Ctr]).Hexa?"1":"0", ((SNMPVarValue)_Values[Ctr]).StringValue);
+				ValueSet += String.Format("<JSVALUE hexa=\"{0}\" value=\"{1}\" weight=\"{2}\"/>", ((SNMPVarValue)_Values[Ctr]).Hexa?"1":"0", ((SNMPVarValue)_Values[Ctr]).StringValue, ((SNMPVarValue)_Values[Ctr]).Weight);
 			}
 			Xml += ValueSet + "</JSVALUESET>";
 			return Xml;
 		}
 		private string ValueRangeAsXml()
 		{
-			string Xml = String.Format("<JSVALUERANGE low=\"{0}\" high=\"{1}\" type=\"{2}\" average=\"{3}\" variation=\"{4}\" count=\"{5}\"/>",this._Low, this._High, this._Type, this._Average, this._Variation, this._Count);
+			string Xml = String.Format("<JSVALUERANGE low=\"{0}\" high=\"{1}\" type=\"{2}\" average=\"{3}\" variation=\"{4}\" count=\"{5}\"/>",this._Low, this._High, (int)this._RangeType, this._Average, this._Variation, this._Count);
 			return Xml;
 		}
 		private string VarAsXmlElement()
@@ -208,7 +208,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 							{
 								Response = (SNMPVarValue) this._Values[i];
 								Sumatory += Response.Weight;
-								if (Sumatory >= Aux)
+								if (Sumatory > Aux)
 									break;
 							}
 						}
@@ -236,19 +236,19 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 				switch (Syntax)
 				{
 					case SyntaxType.COUNTER :
-						_Result = new AsnUnsInteger(long.Parse(Response.StringValue), AsnTypes.COUNTER);
+						_Result = new AsnUnsInteger(long.Parse(Response.StringValue), AsnTypes.Counter32);
 						break;
 					case SyntaxType.COUNTER64 : 
 						_Result = new AsnUnsInteger64(ulong.Parse(Response.StringValue));
 						break;
 					case SyntaxType.GAUGE :
-						_Result = new AsnUnsInteger(long.Parse(Response.StringValue), AsnTypes.GAUGE);
+						_Result = new AsnUnsInteger(long.Parse(Response.StringValue), AsnTypes.Gauge32);
 						break;
 					case SyntaxType.INTEGER :
 						_Result = new AsnInteger(int.Parse(Response.StringValue));
 						break;
 					case SyntaxType.IPADDRESS :
-						_Result = new AsnOctets(IPAddress.Parse(Response.StringValue), AsnTypes.IPADDRESS);
+						_Result = new AsnOctets(IPAddress.Parse(Response.StringValue), AsnTypes.IpAddress);
 						break;
 					case SyntaxType.NULL :
 						_Result = new AsnNull();
@@ -258,18 +258,18 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 						break;
 					case SyntaxType.OCTETSTRING :
 						if (Response.Hexa)
-							_Result = new AsnOctets(Response.HexaValue, AsnTypes.OCTETSTRING);
+							_Result = new AsnOctets(Response.HexaValue, AsnTypes.OctetString);
 						else
 							_Result = new AsnOctets(Response.StringValue);
 						break;
 					case SyntaxType.OPAQUE :		
 						if(Response.Hexa)
-							_Result = new AsnOctets(Response.HexaValue, AsnTypes.OPAQUE);
+							_Result = new AsnOctets(Response.HexaValue, AsnTypes.Opaque);
 						else
-							_Result = new AsnOctets(Response.StringValue, AsnTypes.OPAQUE);
+							_Result = new AsnOctets(Response.StringValue, AsnTypes.Opaque);
 						break;
 					case SyntaxType.TIMETICKS :
-						_Result = new AsnUnsInteger(long.Parse(Response.StringValue), AsnTypes.TIMETICKS);
+						_Result = new AsnUnsInteger(long.Parse(Response.StringValue), AsnTypes.TimeTicks);
 						break;
 				}
 				Console.Out.WriteLine(String.Format("[7]Returning {0} [{1}]", Syntax, Response.StringValue));					

@@ -1,0 +1,133 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Xml;
+using System.Windows.Forms;
+using Solderex.Tools.SnmpDeviceSimulator.DataStructures;
+using Xunit;
+
+namespace SnmpDeviceSimulator.Tests
+{
+    public class SimulatorTests
+    {
+        public const string User = "Simulator";
+        public const string Category = "Router";
+        public const string Model = "Sample Router";
+        public const string IP = "127.0.0.1";
+
+        // A simulator over the data files beside the test exe, with the sample dump loaded fresh from the cache.
+        public static DeviceSimulator NewSimulator()
+        {
+            string userDumps = Path.Combine(Application.StartupPath, "Users", User, "SNMP Dumps");
+            if (Directory.Exists(userDumps))
+                Directory.Delete(userDumps, true);
+            var simulator = new DeviceSimulator();
+            simulator.GetIPAddresses();
+            return simulator;
+        }
+
+        // Runs a net-snmp command against this machine and gives what it printed.
+        public static string Snmp(string command, string arguments)
+        {
+            var info = new ProcessStartInfo(command, "-t 1 -r 0 -On " + arguments)
+            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process process = Process.Start(info))
+            {
+                string output = process.StandardOutput.ReadToEnd() + process.StandardError.ReadToEnd();
+                process.WaitForExit();
+                return output;
+            }
+        }
+
+        [Fact]
+        public void SimulatorStartsWithUsersAddressesAndCategoriesAndManagesDumps()
+        {
+            DeviceSimulator simulator = NewSimulator();
+            Assert.Equal(new[] { User }, new ArrayList(simulator.Users.Keys).ToArray());
+            Assert.Contains(IP, simulator.IPAddresses);
+            Assert.Equal(new ArrayList { IP }, simulator.getIPAddresses(User));
+            Assert.Equal("SampleRouter.xml", simulator.GetFileName(Category, Model));
+
+            Assert.True(simulator.LoadSNMPDump(User, Category, Model, true));
+            Assert.False(simulator.LoadSNMPDump(User, Category, Model, true));
+            Assert.Equal(new ArrayList { User + "|" + Category + "|" + Model }, simulator.GetLoadedSNMPDumps(User));
+            Assert.True(File.Exists(Path.Combine(Application.StartupPath, "Users", User, "SNMP Dumps", "SampleRouter.xml")));
+            simulator.UnloadSNPDump(User, Category, Model);
+            Assert.Empty(simulator.LoadedSNMPDumps);
+
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            string added = Path.Combine(folder, "AddedSwitch.xml");
+            File.WriteAllText(added, "<JSSNMPDEVICE category=\"Switch\" model=\"Added Switch\"><V><JSOID value=\"1.3.6.1.2.1.1.1.0\" syntax=\"OCTETSTRING\"/><JSVALUE hexa=\"0\" value=\"sw\"/></V></JSSNMPDEVICE>");
+            string wrong = Path.Combine(folder, "Wrong.xml");
+            File.WriteAllText(wrong, "<DEVICE category=\"Switch\" model=\"Other\"/>");
+            string categories = Path.Combine(Application.StartupPath, "SNMP Dumps Cache", "Categories.xml");
+
+            simulator.AddSNMPDump(added);
+            Assert.True(File.Exists(Path.Combine(simulator.SNMPDumpsCacheFolder, "AddedSwitch.xml")));
+            Assert.True(simulator.IsSNMPDumpAlreadyAdded("Switch", "Added Switch"));
+            Assert.Contains("path=\"AddedSwitch.xml\"", File.ReadAllText(categories));
+            Assert.True(new DeviceSimulator().LoadSNMPDump(User, "Switch", "Added Switch", true));
+            Assert.Equal("SNMP device already added.", Assert.Throws<Exception>(() => simulator.AddSNMPDump(added)).Message);
+            Assert.Equal("Incorrect SNMP Device Configuration file format", Assert.Throws<Exception>(() => simulator.AddSNMPDump(wrong)).Message);
+
+            simulator.RemoveSNMPDump("Switch", "Added Switch");
+            Assert.False(simulator.IsSNMPDumpAlreadyAdded("Switch", "Added Switch"));
+            Assert.False(simulator.SNMPDumpCategories.ContainsKey("Switch"));
+            Assert.DoesNotContain("Added Switch", File.ReadAllText(categories));
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
+        public void DeviceAnswersNetSnmpAsTheDumpSays()
+        {
+            DeviceSimulator simulator = NewSimulator();
+            Assert.True(simulator.LoadSNMPDump(User, Category, Model, true));
+            Assert.True(simulator.AddDevice(User, IP, Category, Model, "public", new[] { true, true }));
+            Assert.DoesNotContain(IP, simulator.IPAddresses);
+            try
+            {
+                Assert.True(simulator.StartSimulation(IP));
+                Assert.Contains("STRING: \"Sample router, simulated\"", Snmp("snmpget", "-v1 -c public 127.0.0.1 1.3.6.1.2.1.1.1.0"));
+                Assert.Contains("OID: .1.3.6.1.4.1.9999.1.1", Snmp("snmpget", "-v2c -c public 127.0.0.1 1.3.6.1.2.1.1.2.0"));
+                Assert.Contains(".1.3.6.1.2.1.1.7.0 = INTEGER: 72", Snmp("snmpgetnext", "-v2c -c public 127.0.0.1 1.3.6.1.2.1.1.5.0"));
+                string walk = Snmp("snmpwalk", "-v2c -c public 127.0.0.1 1.3.6.1.2.1");
+                Assert.Contains("STRING: \"admin\"", walk);
+                Assert.Contains(".1.3.6.1.2.1.2.2.1.5.1 = Gauge32: 100000000", walk);
+                Assert.Contains(".1.3.6.1.2.1.2.2.1.10.1 = Counter32:", walk);
+                Assert.Contains(".1.3.6.1.2.1.4.20.1.1.127.0.0.1 = IpAddress: 127.0.0.1", walk);
+                Assert.DoesNotContain("not increasing", walk);
+                Assert.Equal(10, walk.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
+
+                Assert.Contains("Timeout", Snmp("snmpget", "-v2c -c wrong 127.0.0.1 1.3.6.1.2.1.1.1.0"));
+                Assert.Contains("noSuchName", Snmp("snmpget", "-v1 -c public 127.0.0.1 1.3.6.1.2.1.1.1.0 1.3.6.1.2.1.9.9.0"));
+                Assert.Contains("No Such Object", Snmp("snmpget", "-v2c -c public 127.0.0.1 1.3.6.1.2.1.9.9.0"));
+                Assert.Contains("No more variables left in this MIB View", Snmp("snmpgetnext", "-v2c -c public 127.0.0.1 1.3.6.1.2.1.9"));
+
+                Assert.True(simulator.UpdateDeviceSettings(User, IP, "public", new[] { false, true }));
+                Assert.Contains("Timeout", Snmp("snmpget", "-v1 -c public 127.0.0.1 1.3.6.1.2.1.1.1.0"));
+
+                SnmpDeviceProperties counted = simulator.GetDeviceProperties(IP);
+                Assert.Equal("RUNNING", counted.Status);
+                Assert.Equal(5, counted.GetCount);
+                Assert.Equal(12, counted.GetNextCount);
+                XmlElement listed = (XmlElement)simulator.GetStatistics().DocumentElement.FirstChild;
+                Assert.Equal(IP, listed.GetAttribute("IP"));
+                Assert.Equal("17", listed.GetAttribute("Total"));
+                simulator.ResetDeviceCounters(IP);
+                Assert.Equal(0, simulator.GetDeviceProperties(IP).GetCount + simulator.GetDeviceProperties(IP).GetNextCount);
+
+                Assert.True(simulator.StopSimulation(IP));
+                Assert.Contains("Timeout", Snmp("snmpget", "-v2c -c public 127.0.0.1 1.3.6.1.2.1.1.1.0"));
+                Assert.Equal("STOPPED", simulator.GetDeviceProperties(IP).Status);
+            }
+            finally
+            {
+                simulator.RemoveDevice(IP);
+            }
+            Assert.Contains(IP, simulator.IPAddresses);
+            Assert.Null(simulator.GetDeviceProperties(IP));
+        }
+    }
+}
