@@ -129,5 +129,41 @@ namespace SnmpDeviceSimulator.Tests
             Assert.Contains(IP, simulator.IPAddresses);
             Assert.Null(simulator.GetDeviceProperties(IP));
         }
+    
+        [Fact]
+        public void EditedVariablesAreSavedInTheUsersCopyOfTheDump()
+        {
+            DeviceSimulator simulator = NewSimulator();
+            Assert.True(simulator.LoadSNMPDump(User, Category, Model, true));
+            Assert.Null(simulator.GetSnmpVar(User, Category, Model, "1.3.6.1.2.1.9.9.0"));
+            SerializableSnmpVar uptime = simulator.GetSnmpVar(User, Category, Model, "1.3.6.1.2.1.1.3.0");
+            Assert.Equal(RangeType.RANDOMINCREMENTAL, uptime.RangeType);
+            uptime.RangeType = RangeType.RANDOM;
+            uptime.Average = 5000;
+            uptime.Variation = 20;
+            Assert.True(simulator.SetVarValue(User, Category, Model, "1.3.6.1.2.1.1.3.0", uptime));
+
+            var name = new SerializableSnmpVar { Syntax = SyntaxType.OCTETSTRING, Type = SnmpVarValueType.VALUESET, Probabilistic = true };
+            name.Values.Add(new SNMPVarValue { StringValue = "never", Weight = 0 });
+            name.Values.Add(new SNMPVarValue { StringValue = "always", Weight = 100 });
+            Assert.True(simulator.SetVarValue(User, Category, Model, "1.3.6.1.2.1.1.5.0", name));
+            Assert.True(simulator.IsDumpModified(User, Category, Model));
+            simulator.SaveDump(User, Category, Model);
+            Assert.False(simulator.IsDumpModified(User, Category, Model));
+
+            var reloaded = new DeviceSimulator();
+            Assert.True(reloaded.LoadSNMPDump(User, Category, Model, true));
+            SerializableSnmpVar savedUptime = reloaded.GetSnmpVar(User, Category, Model, ".1.3.6.1.2.1.1.3.0");
+            Assert.Equal(SnmpVarValueType.VALUERANGE, savedUptime.Type);
+            Assert.Equal(RangeType.RANDOM, savedUptime.RangeType);
+            Assert.Equal(5000, savedUptime.Average);
+            Assert.Equal(1000, savedUptime.Low);
+            Assert.Equal(100000, savedUptime.High);
+            SerializableSnmpVar savedName = reloaded.GetSnmpVar(User, Category, Model, "1.3.6.1.2.1.1.5.0");
+            Assert.True(savedName.Probabilistic);
+            Assert.Equal(new[] { 0, 100 }, new[] { ((SNMPVarValue)savedName.Values[0]).Weight, ((SNMPVarValue)savedName.Values[1]).Weight });
+            Assert.Equal("always", ((SnmpDump)reloaded.SNMPDumps[User + "|" + Category + "|" + Model]).GetVar("1.3.6.1.2.1.1.5.0").Get.ToString());
+            NewSimulator();
+        }
     }
 }
