@@ -1871,14 +1871,14 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 
 		bool StartDevice(string DeviceIPAddress)
 		{
-			if(TheSnmpDeviceSimulator.GetDeviceProperties(DeviceIPAddress).Status!=DeviceStatus.Stopped.ToString())
+			if(TheSnmpDeviceSimulator.GetDeviceProperties(DeviceIPAddress).Status!=DeviceStatus.STOPPED.ToString())
 				return false;
 			return TheSnmpDeviceSimulator.StartSimulation(DeviceIPAddress);			
 		}
 
 		bool StopDevice(string DeviceIPAddress)
 		{
-			if(TheSnmpDeviceSimulator.GetDeviceProperties(DeviceIPAddress).Status!=DeviceStatus.Running.ToString())
+			if(TheSnmpDeviceSimulator.GetDeviceProperties(DeviceIPAddress).Status!=DeviceStatus.RUNNING.ToString())
 				return false;
             TheSnmpDeviceSimulator.StopSimulation(DeviceIPAddress);
 			return true;
@@ -1886,7 +1886,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 
 		void RemoveDevice(string DeviceIPAddress)
 		{
-			if(TheSnmpDeviceSimulator.GetDeviceProperties(DeviceIPAddress).Status==DeviceStatus.Running.ToString())
+			if(TheSnmpDeviceSimulator.GetDeviceProperties(DeviceIPAddress).Status==DeviceStatus.RUNNING.ToString())
 				TheSnmpDeviceSimulator.StopSimulation(DeviceIPAddress);
 			TheSnmpDeviceSimulator.RemoveDevice(DeviceIPAddress);
 		}
@@ -1971,15 +1971,15 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 			ComboBoxValueType.SelectedIndex = (int)CurVar.Type;
 			switch(CurVar.Type)
 			{
-				case(SnmpVarValueType.Single):
+				case(SnmpVarValueType.SINGLEVALUE):
 					TextBoxValue.Text         = ((SNMPVarValue)CurVar.Values[0]).StringValue;
 					CheckBoxValueHexa.Checked = ((SNMPVarValue)CurVar.Values[0]).Hexa;
 					break;
-				case(SnmpVarValueType.Range):
+				case(SnmpVarValueType.VALUERANGE):
 					TextBoxHigh.Text            = CurVar.High.ToString();
 					TextBoxLow.Text             = CurVar.Low.ToString();
 					TextBoxVariation.Text       = CurVar.Variation.ToString();
-					CheckBoxIncremental.Checked = CurVar.RangeType==RangeType.Incremental;
+					CheckBoxIncremental.Checked = CurVar.RangeType==RangeType.RANDOMINCREMENTAL;
 					if(CheckBoxIncremental.Checked)
 					{
 						LabelCountAverage.Text = "Count";
@@ -1991,7 +1991,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 						TextBoxCountAverage.Text  = CurVar.Average.ToString();
 					}
 					break;
-				case(SnmpVarValueType.ValueSet):
+				case(SnmpVarValueType.VALUESET):
 					CheckBoxProbabilistic.Checked = CurVar.Probabilistic;
 					ListViewValueSetValues.Items.Clear();
 					for(int i=0;i<CurVar.Values.Count;i++)
@@ -2029,7 +2029,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 			{
 				XmlDocument Doc	        = new XmlDocument();
 				Doc.XmlResolver = null;
-				Doc.Load(ApplicationPath + "\\RecentOIDs");
+				Doc.Load(ApplicationPath + "/RecentOIDs");
 				XmlNode OIDsList  = Doc.FirstChild;
 				foreach(XmlElement RecentOID in OIDsList.ChildNodes)
 				{
@@ -2052,7 +2052,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 				RecentOID.Attributes.Append(Atribute);
 				OIDsList.AppendChild(RecentOID);
 			}
-			Doc.Save(ApplicationPath + "\\RecentOIDs");
+			Doc.Save(ApplicationPath + "/RecentOIDs");
 		}
 		
 		private void FormMain_Load(object sender, System.EventArgs e)
@@ -2096,7 +2096,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 		{
 			if(ListBoxModels.SelectedItems.Count>0)
 			{
-				Thread LoadSNMPDumpTH = new Thread(new ThreadStart(LoadSNMPDump));
+				Thread LoadSNMPDumpTH = new Thread(new ThreadStart(LoadSNMPDumpThreadSafe));
 				LoadSNMPDumpTH.Start();
 			}
 		}
@@ -2308,7 +2308,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 		private void MenuItemSaveStatistics_Click(object sender, System.EventArgs e)
 		{
 			if(ListViewDevices.Items.Count>0)
-			TheSnmpDeviceSimulator.GetStatistics().Save(ApplicationPath + "\\Statistics.xml");
+			TheSnmpDeviceSimulator.GetStatistics().Save(ApplicationPath + "/Statistics.xml");
 		}
 
 		private void ButtonEdit_Click(object sender, System.EventArgs e)
@@ -2440,40 +2440,40 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 			switch(ComboBoxSyntax.Text)
 			{
 				case("OCTETSTRING"):
-					CurVar.Syntax		= SyntaxType.OctetString;
+					CurVar.Syntax		= SyntaxType.OCTETSTRING;
 					break;
 				case("OBJECTIDENTIFIER"):
-					CurVar.Syntax		= SyntaxType.ObjectIdentifier;
+					CurVar.Syntax		= SyntaxType.OBJECTIDENTIFIER;
 					break;
 				case("TIMETICKS"):
-					CurVar.Syntax		= SyntaxType.Timeticks;
+					CurVar.Syntax		= SyntaxType.TIMETICKS;
 					break;
 				case("INTEGER"):
-					CurVar.Syntax		= SyntaxType.Integer;
+					CurVar.Syntax		= SyntaxType.INTEGER;
 					break;
 				case("IPADDRESS"):
-					CurVar.Syntax		= SyntaxType.Ipaddress;
+					CurVar.Syntax		= SyntaxType.IPADDRESS;
 					break;
 				case("GAUGE"):
-					CurVar.Syntax		= SyntaxType.Gauge;
+					CurVar.Syntax		= SyntaxType.GAUGE;
 					break;
 				case("COUNTER"):
-					CurVar.Syntax		= SyntaxType.Counter;
+					CurVar.Syntax		= SyntaxType.COUNTER;
 					break;
 				case("COUNTER64"):
-					CurVar.Syntax		= SyntaxType.Counter64;
+					CurVar.Syntax		= SyntaxType.COUNTER64;
 					break;
 				case("OPAQUE"):
-					CurVar.Syntax		= SyntaxType.Opaque;
+					CurVar.Syntax		= SyntaxType.OPAQUE;
 					break;					
 				default:
-					CurVar.Syntax		= SyntaxType.Null;
+					CurVar.Syntax		= SyntaxType.NULL;
 					break;
 			}
 			switch(ComboBoxValueType.Text)
 			{
 				case("SINGLE VALUE"):
-					CurVar.Type				= SnmpVarValueType.Single;
+					CurVar.Type				= SnmpVarValueType.SINGLEVALUE;
 					TheValue.StringValue		= TextBoxValue.Text;
 					TheValue.Hexa				= CheckBoxValueHexa.Enabled?CheckBoxValueHexa.Checked:false;
 					if(TheValue.Hexa)
@@ -2481,7 +2481,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 					CurVar.Values.Add( TheValue );
 					break;
 				case("VALUE SET"):
-					CurVar.Type				= SnmpVarValueType.ValueSet;
+					CurVar.Type				= SnmpVarValueType.VALUESET;
 					for(int i=0;i<ListViewValueSetValues.Items.Count;i++)
 					{
 						ListViewItem CurValue      = ListViewValueSetValues.Items[i];
@@ -2495,19 +2495,19 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 					}
 					break;
 				case("VALUE RANGE"):
-					CurVar.Type				= SnmpVarValueType.Range;
+					CurVar.Type				= SnmpVarValueType.VALUERANGE;
 					CurVar.Iteration			= 0;
 					CurVar.High					= long.Parse(TextBoxHigh.Text);
 					CurVar.Low					= long.Parse(TextBoxLow.Text);
 					CurVar.Variation			= int.Parse(TextBoxVariation.Text);
 					if(CheckBoxIncremental.Checked)
 					{
-						CurVar.RangeType			= RangeType.Incremental;
+						CurVar.RangeType			= RangeType.RANDOMINCREMENTAL;
 						CurVar.Count				= int.Parse(TextBoxCountAverage.Text);
 					}
 					else
 					{
-						CurVar.RangeType			= RangeType.Average;
+						CurVar.RangeType			= RangeType.RANDOM;
 						CurVar.Average				= int.Parse(TextBoxCountAverage.Text);
 					}
 					TheValue.StringValue			= TextBoxLow.Text;
@@ -2528,7 +2528,10 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 			int PreviousLogLevel = MyLog.LogLevel;
 			MyLog.LogLevel = (int)NumericUpDownLogLevel.Value;
 			Console.Out.WriteLine("[{0}] log level has been modified from {1} to {0}", MyLog.LogLevel, PreviousLogLevel);
-			ConfigurationManager.AppSettings["LogLevel"] = NumericUpDownLogLevel.Value.ToString(); 
+			Configuration ExeConfiguration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+			ExeConfiguration.AppSettings.Settings["LogLevel"].Value = NumericUpDownLogLevel.Value.ToString();
+			ExeConfiguration.Save(ConfigurationSaveMode.Modified);
+			ConfigurationManager.RefreshSection("appSettings");
 		}
 
 		private void _btnSaveConfiguration_Click(object sender, System.EventArgs e)
@@ -2602,7 +2605,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
                     string Community = Device.GetAttribute("Community");
                     string Status = Device.GetAttribute("Status");
                     if (!TheSnmpDeviceSimulator.IsSNMPDumpAlreadyAdded(Category, Model))
-                        AddSNMPDump(Application.StartupPath + @"\SNMP Dumps Cache\Dumps\" + FileNameDump);
+                        AddSNMPDump(Application.StartupPath + "/SNMP Dumps Cache/Dumps/" + FileNameDump);
                     if (!TheSnmpDeviceSimulator.IsAlreadyLoaded(UserName, Category, Model))
                         LoadSNMPDump(Category, Model);
                     if (!TheSnmpDeviceSimulator.SNMPDevices.ContainsKey(IPAddress))
