@@ -204,5 +204,121 @@ namespace SnmpDeviceSimulator.Tests
             Assert.Equal(0, Devices(form).Items.Count);
             Close(form);
         }
+    
+        [Fact]
+        public void VariableTabEditsWhatTheDeviceAnswers()
+        {
+            var form = Open();
+            LoadAndSimulate(form);
+            Click(form, "ButtonStart_Click");
+            Field<TabControl>(form, "tabControl1").SelectedIndex = 1;
+            var oid = Field<ComboBox>(form, "ComboBoxOID");
+            oid.Text = "1.3.6.1.2.1.9.9.0";
+            Assert.Equal(new[] { "OID: 1.3.6.1.2.1.9.9.0\nNot found." }, Answering(() => Click(form, "ButtonEdit_Click")));
+            oid.Text = "1.3..6";
+            Assert.Equal(new[] { "Invalid OID format." }, Answering(() => Click(form, "ButtonEdit_Click")));
+
+            oid.Text = ".1.3.6.1.2.1.1.5.0";
+            Click(form, "ButtonEdit_Click");
+            Assert.Equal("VALUE SET", Field<ComboBox>(form, "ComboBoxValueType").Text);
+            var values = Field<ListView>(form, "ListViewValueSetValues");
+            Assert.Equal(new[] { "router-a", "router-b" }, values.Items.Cast<ListViewItem>().Select(i => i.Text));
+            Field<CheckBox>(form, "CheckBoxProbabilistic").CheckState = CheckState.Checked;	// as a click does (Mono raises CheckStateChanged for it only)
+            foreach (var added in new[] { new { Value = "router-c", Weight = 60 }, new { Value = "router-d", Weight = 40 } })
+            {
+                Assert.False(Field<Button>(form, "ButtonApply").Enabled);
+                Answering(() => Click(form, "ButtonAddValue_Click"), answer: edit =>
+                {
+                    ((FormValueEdition)edit).Value = added.Value;
+                    ((FormValueEdition)edit).Weight = added.Weight;
+                    edit.DialogResult = DialogResult.OK;
+                });
+            }
+            Assert.True(Field<Button>(form, "ButtonApply").Enabled);
+            for (int i = 0; i < 2; i++)
+            {
+                values.Items[0].Selected = true;
+                Click(form, "ButtonRemoveValue_Click");
+            }
+            Click(form, "ButtonApply_Click");
+            for (int i = 0; i < 5; i++)
+                Assert.Matches("STRING: \"router-[cd]\"", Get("public", "1.3.6.1.2.1.1.5.0"));
+            Assert.Equal("1.3.6.1.2.1.1.5.0", oid.Items[0]);
+
+            var edition = new FormValueEdition { MayBeHexa = false };
+            edition.Show();
+            var text = Field<TextBox>(edition, "TextBoxValue");
+            text.Text = "12a";
+            Call(edition, "TextBoxValue_Validating", text, new System.ComponentModel.CancelEventArgs());
+            Assert.False(Field<Button>(edition, "ButtonAccept").Enabled);
+            text.Text = "12";
+            Call(edition, "TextBoxValue_Validating", text, new System.ComponentModel.CancelEventArgs());
+            Assert.True(Field<Button>(edition, "ButtonAccept").Enabled);
+            edition.Close();
+
+            Select(Field<GlacialList>(form, "ListViewLoadedDumps"), 0);
+            Click(form, "ButtonSaveDump_Click");
+            Assert.Contains("router-c", File.ReadAllText(Path.Combine(Dir, "Users", SimulatorTests.User, "SNMP Dumps", "SampleRouter.xml")));
+            Close(form);
+        }
+
+        [Fact]
+        public void SavedConfigurationBringsBackRunningDevices()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            var form = Open();
+            LoadAndSimulate(form);
+            Click(form, "ButtonStart_Click");
+            Call(form, "SaveConfiguration", file);
+            Close(form);
+            Assert.Contains("Timeout", Get("public", "1.3.6.1.2.1.1.1.0"));
+
+            var again = Open(file);
+            Assert.Equal("RUNNING", Devices(again).Items[0].SubItems[2].Text);
+            Assert.Contains("Sample router, simulated", Get("public", "1.3.6.1.2.1.1.1.0"));
+            Close(again);
+            File.Delete(file);
+        }
+
+        [Fact]
+        public void LogLevelChangesTheLogAndStaysForTheNextStart()
+        {
+            var form = Open();
+            var level = Field<NumericUpDown>(form, "NumericUpDownLogLevel");
+            try
+            {
+                level.Value = 5;
+                Console.Out.WriteLine("[5]kept at level five");
+                Assert.Contains("kept at level five", File.ReadAllText(Application.ExecutablePath + ".log"));
+                // read at the next start (this process keeps the settings it read)
+                Assert.Contains("<add key=\"LogLevel\" value=\"5\" />", File.ReadAllText(AppDomain.CurrentDomain.SetupInformation.ConfigurationFile));
+            }
+            finally
+            {
+                Field<NumericUpDown>(form, "NumericUpDownLogLevel").Value = 3;
+                Close(form);
+            }
+        }
+
+        [Fact]
+        public void ClosingAsksAboutModifiedDumpsAndDevicesAndTheTrayIconShowsTheWindow()
+        {
+            var form = Open();
+            LoadAndSimulate(form);
+            form.Hide();	// as minimizing does: with no window manager under Xvfb a window cannot be minimized
+            Click(form, "_notifyIcon_DoubleClick");
+            Assert.True(form.Visible);
+            Assert.Equal(FormWindowState.Normal, form.WindowState);
+
+            Field<ComboBox>(form, "ComboBoxOID").Text = "1.3.6.1.2.1.1.7.0";
+            Click(form, "ButtonEdit_Click");
+            Field<TextBox>(form, "TextBoxValue").Text = "12";
+            Click(form, "ButtonApply_Click");
+            List<string> asked = Answering(form.Close, DialogResult.No);
+            Assert.Equal(new[] { "Actually there are devices running.\nAre you sure you want close the application?",
+                "Sample Router was modified,\nDo you want to save the modifications?." }, asked.OrderBy(t => t[0]));
+            Assert.True(form.Visible);
+            Close(form);
+        }
     }
 }

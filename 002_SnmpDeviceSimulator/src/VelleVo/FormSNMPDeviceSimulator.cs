@@ -2531,7 +2531,6 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 			Configuration ExeConfiguration = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
 			ExeConfiguration.AppSettings.Settings["LogLevel"].Value = NumericUpDownLogLevel.Value.ToString();
 			ExeConfiguration.Save(ConfigurationSaveMode.Modified);
-			ConfigurationManager.RefreshSection("appSettings");
 		}
 
 		private void _btnSaveConfiguration_Click(object sender, System.EventArgs e)
