@@ -1536,6 +1536,12 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 		{
 			string current = Process.GetCurrentProcess().ProcessName;
 			Process[] processes = Process.GetProcessesByName( current );
+			// Mono names the other instances after itself ("mono-sgen"): add those whose command line runs this exe
+			List<Process> instances = new List<Process>( processes );
+			foreach ( Process other in Process.GetProcesses() )
+				if ( other.ProcessName.StartsWith( "mono" ) && RunsThisExe( other.Id ) )
+					instances.Add( other );
+			processes = instances.ToArray();
 			if (  processes.Length > 1 && EnforceManyInstances( args ) )
 			{
 				MessageBox.Show("You cannot have more than one Solderex Xian SNMP Device Simulator running simultaneously.",
@@ -1597,6 +1603,18 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
             eventLog.Source = "SNMP Device Simulator";
             eventLog.WriteEntry(exception.ToString());
         }
+
+		static bool RunsThisExe( int processId )
+		{
+			try
+			{
+				return File.ReadAllText( "/proc/" + processId + "/cmdline" ).Contains( Path.GetFileName( Application.ExecutablePath ) );
+			}
+			catch ( Exception )
+			{
+				return false;
+			}
+		}
 
 		static bool NeedVerifyMaxDevices( string[] args )
 		{
