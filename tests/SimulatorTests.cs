@@ -101,7 +101,9 @@ namespace SnmpDeviceSimulator.Tests
                 Assert.Equal(10, walk.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Length);
 
                 Assert.Contains("Timeout", Snmp("snmpget", "-v2c -c wrong 127.0.0.1 1.3.6.1.2.1.1.1.0"));
-                Assert.Contains("noSuchName", Snmp("snmpget", "-v1 -c public 127.0.0.1 1.3.6.1.2.1.1.1.0 1.3.6.1.2.1.9.9.0"));
+                string refused = Snmp("snmpget", "-v1 -c public 127.0.0.1 1.3.6.1.2.1.1.1.0 1.3.6.1.2.1.9.9.0");
+                Assert.Contains("noSuchName", refused);
+                Assert.Contains("Failed object: .1.3.6.1.2.1.9.9.0", refused);
                 Assert.Contains("No Such Object", Snmp("snmpget", "-v2c -c public 127.0.0.1 1.3.6.1.2.1.9.9.0"));
                 Assert.Contains("No more variables left in this MIB View", Snmp("snmpgetnext", "-v2c -c public 127.0.0.1 1.3.6.1.2.1.9"));
 
