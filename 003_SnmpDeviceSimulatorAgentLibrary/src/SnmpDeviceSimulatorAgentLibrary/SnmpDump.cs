@@ -13,7 +13,8 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 		private XmlDocument _Document;
 		private List<XmlElement> _VarElements = new List<XmlElement>();
 		// Variables by OID (without leading dot), in numeric OID order.
-		private SortedList<string, SnmpVar> _Vars = new SortedList<string, SnmpVar>(new OIDComparer());
+		private static readonly OIDComparer Comparer = new OIDComparer();
+		private SortedList<string, SnmpVar> _Vars = new SortedList<string, SnmpVar>(Comparer);
 		private string _Category = "";
 		private string _Model = "";
 		private bool _Modified;
@@ -84,12 +85,11 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 		public SnmpVar GetNextVar(string OID)
 		{
 			IList<string> oids = _Vars.Keys;
-			OIDComparer comparer = new OIDComparer();
 			int low = 0, high = oids.Count;
 			while (low < high)
 			{
 				int middle = (low + high) / 2;
-				if (comparer.Compare(oids[middle], OID) <= 0)
+				if (Comparer.Compare(oids[middle], OID) <= 0)
 					low = middle + 1;
 				else
 					high = middle;
