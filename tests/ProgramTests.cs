@@ -318,7 +318,10 @@ namespace SnmpDeviceSimulator.Tests
             Assert.Equal(new[] { "Actually there are devices running.\nAre you sure you want close the application?",
                 "Sample Router was modified,\nDo you want to save the modifications?." }, asked.OrderBy(t => t[0]));
             Assert.True(form.Visible);
+            var trayIcon = Field<NotifyIcon>(form, "_notifyIcon");
+            Assert.True(trayIcon.Visible);
             Close(form);
+            Assert.False(trayIcon.Visible);	// left visible, its finalizer hangs the ending process under Mono
         }
     }
 }

@@ -2715,6 +2715,8 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
                     e.Cancel = true;
                 }
             }
+            if (!e.Cancel)
+                _notifyIcon.Visible = false;	// under Mono a visible tray icon left to the finalizer hangs the ending process
         }
 	}
 }
