@@ -112,6 +112,15 @@ namespace SnmpDeviceSimulator.Tests
             Assert.Throws<System.Net.Sockets.SocketException>(() => client.Get("1.3.6.1.2.1.1.1.0", 300));
             manager.Close();
             client.Dispose();
+
+            // Disposing a started agent ends its pending receive quietly
+            var disposed = new SnmpAgent("127.0.0.1", FreePort());
+            disposed.AgentException += (a, e) => failure = e;
+            disposed.Start();
+            failure = null;
+            disposed.Dispose();
+            Thread.Sleep(300);
+            Assert.Null(failure);
         }
 
         [Fact]
@@ -147,6 +156,40 @@ namespace SnmpDeviceSimulator.Tests
         }
 
         [Fact]
+        public void ClientMatchesEachReplyToItsOwnRequest()
+        {
+            int port = FreePort();
+            IPEndPoint clientAt = null;
+            var agent = new SnmpAgent("127.0.0.1", port);
+            agent.MessageReceived += (a, m, from) =>
+            {
+                clientAt = from;
+                // A stale reply first, then the real one, each echoing the request's bindings
+                a.SendResponse(new Message(m.Version, m.Community, new SnmpResponse(m.RequestId + 1000, m.VariableBindings)), from);
+                a.SendResponse(new Message(m.Version, m.Community, new SnmpResponse(m.RequestId, m.VariableBindings)), from);
+            };
+            agent.Start();
+            var client = new SnmpClient("127.0.0.1", port);
+            var pending = new IAsyncResult[8];
+            for (int i = 0; i < pending.Length; i++)
+                pending[i] = client.BeginGet("1.3.6.1.2.1.1." + (i + 1) + ".0", 2000, null, null);
+            var ids = new System.Collections.Generic.HashSet<int>();
+            for (int i = 0; i < pending.Length; i++)
+            {
+                SnmpResponse response = client.EndGet(pending[i]);
+                Assert.Equal(".1.3.6.1.2.1.1." + (i + 1) + ".0", response.VariableBindings[0].Oid.ToString());
+                Assert.True(ids.Add(response.RequestId));
+            }
+
+            // A further response, waited for by the timeout-only BeginGet
+            IAsyncResult further = client.BeginGet(2000, null, null);
+            agent.SendResponse(new Message(0, "public", new SnmpResponse(77, AllTypes())), clientAt);
+            Assert.Equal(77, client.EndGet(further).RequestId);
+            agent.Stop();
+            client.Dispose();
+        }
+
+        [Fact]
         public void V1TrapsReachAListeningClient()
         {
             int trapPort = FreePort();
@@ -154,10 +197,17 @@ namespace SnmpDeviceSimulator.Tests
             agent.Start();
             var client = new SnmpClient();
             var traps = new System.Collections.Concurrent.BlockingCollection<SnmpV1Trap>();
-            client.TrapReceived += (c, t) => traps.Add(t);
+            client.TrapReceived += (c, t) => { if (t.SpecificTrap == 18) c.TrapsEnabled = false; traps.Add(t); };
             client.TrapPort = trapPort;
             client.TrapsEnabled = true;
+            client.TrapsEnabled = true;
             var target = new IPEndPoint(IPAddress.Loopback, trapPort);
+
+            // A v2 trap and an unreadable datagram are skipped, and listening goes on
+            var sender = new System.Net.Sockets.UdpClient(new IPEndPoint(IPAddress.Loopback, 0));
+            byte[] v2Trap = new Message(1, "public", new AsnPduSequence(AsnTypes.TrapRequestMessageV2, 5, AllTypes()));
+            sender.Send(v2Trap, v2Trap.Length, target);
+            sender.Send(new byte[] { 0x30, 0x03, 0xFF, 0x00, 0x01 }, 5, target);
 
             agent.SendTrap(new SnmpV1Trap("1.3.6.1.4.1.9999", IPAddress.Parse("10.0.0.7"), (int)TrapTypes.LinkDownTrap, 0, 4242, AllTypes()), target);
             agent.EndSendTrap(agent.BeginSendTrap(new SnmpV1Trap("1.3.6.1.4.1.9999.2", IPAddress.Parse("10.0.0.8"), (int)TrapTypes.EnterpriseSpecific, 17, 99, null), target, null, null));
@@ -177,7 +227,17 @@ namespace SnmpDeviceSimulator.Tests
             Assert.Equal(".1.3.6.1.4.1.9999.2", second.Enterprise);
             Assert.Equal(6, second.GenericTrap);
             Assert.Equal(99, second.TimeTicks);
-            client.TrapsEnabled = false;
+
+            // Switched off by the handler of the trap it is handling
+            agent.SendTrap(new SnmpV1Trap("1.3.6.1.4.1.9999.3", IPAddress.Parse("10.0.0.9"), (int)TrapTypes.EnterpriseSpecific, 18, 1, null), target);
+            Assert.True(traps.TryTake(out first, 2000));
+            Thread.Sleep(200);
+            // and the trap port is free again: no socket left bound to it
+            var probe = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork, System.Net.Sockets.SocketType.Dgram, System.Net.Sockets.ProtocolType.Udp);
+            probe.SetSocketOption(System.Net.Sockets.SocketOptionLevel.Socket, System.Net.Sockets.SocketOptionName.ReuseAddress, false);
+            probe.Bind(new IPEndPoint(IPAddress.Any, trapPort));
+            probe.Close();
+            sender.Close();
             agent.Stop();
         }
     }

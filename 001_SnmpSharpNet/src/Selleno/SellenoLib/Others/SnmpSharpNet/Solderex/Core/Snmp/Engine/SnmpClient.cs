@@ -4,6 +4,7 @@ using System.Net.Sockets;
 using System.ComponentModel;
 using System.IO;
 using System.Diagnostics;
+using System.Threading;
 using System.Runtime.Remoting.Messaging;
 
 namespace Solderex.Core.Snmp.Engine
@@ -156,11 +157,21 @@ namespace Solderex.Core.Snmp.Engine
             // Get ready
             Message Command = new Message(this.Version, aCommunity, aPdu);
 
-            // Send our request
-            m_CommandSocket.SendTo((byte[])Command, RemoteEndPoint);
+            // One request at a time on the shared socket
+            lock (m_CommandSocket)
+            {
+                // Send our request
+                m_CommandSocket.SendTo((byte[])Command, RemoteEndPoint);
 
-            // Try to get the response
-            return Receive(aTimeout);
+                // Try to get the response, skipping stale ones
+                MemoryStream Stream;
+                do
+                {
+                    Stream = Receive(aTimeout);
+                } while (new Message(Stream).RequestId != aPdu.RequestId);
+                Stream.Position = 0;
+                return Stream;
+            }
         }
 
         /// <summary>
@@ -197,7 +208,7 @@ namespace Solderex.Core.Snmp.Engine
         public SnmpResponse Get(VariableBindings aBindings, int aTimeout)
         {
             // Go SNMP
-            MemoryStream Stream = SendAndReceive(new GetRequest(m_Sequence++, aBindings), ReadCommunity, aTimeout);
+            MemoryStream Stream = SendAndReceive(new GetRequest(Interlocked.Increment(ref m_Sequence) - 1, aBindings), ReadCommunity, aTimeout);
 
             // Build a response
             return (SnmpResponse)new Message(Stream).Pdu as SnmpResponse;
@@ -231,6 +242,8 @@ namespace Solderex.Core.Snmp.Engine
         {
             // Get back at the function we kicked off late to see how it turned out
             AsyncResult aresult = (AsyncResult)ar;
+            GetAgainDelegate again = aresult.AsyncDelegate as GetAgainDelegate;
+            if (again != null) return again.EndInvoke(ar);
             GetDelegate func = (GetDelegate)aresult.AsyncDelegate;
             return func.EndInvoke(ar);
         }
@@ -347,7 +360,7 @@ namespace Solderex.Core.Snmp.Engine
         public SnmpResponse GetNext(VariableBindings aBindings, int aTimeout)
         {
             // Go SNMP
-            MemoryStream Stream = SendAndReceive(new GetNextRequest(m_Sequence++, aBindings), ReadCommunity, aTimeout);
+            MemoryStream Stream = SendAndReceive(new GetNextRequest(Interlocked.Increment(ref m_Sequence) - 1, aBindings), ReadCommunity, aTimeout);
             // Parse the response
             return (SnmpResponse)new Message(Stream).Pdu as SnmpResponse;            
         }
@@ -482,7 +495,7 @@ namespace Solderex.Core.Snmp.Engine
         public SnmpResponse Set(VariableBindings aBindings, int aTimeout)
         {
             // Go SNMP
-            MemoryStream Stream = SendAndReceive(new SetRequest(m_Sequence++, aBindings), WriteCommunity, aTimeout);
+            MemoryStream Stream = SendAndReceive(new SetRequest(Interlocked.Increment(ref m_Sequence) - 1, aBindings), WriteCommunity, aTimeout);
             // Build a response off the returned VariableBindings
             return (SnmpResponse)new Message(Stream).Pdu as SnmpResponse;
         }
@@ -586,7 +599,7 @@ namespace Solderex.Core.Snmp.Engine
                     if (m_TrapSocket != null) m_TrapSocket.Close();
                     m_TrapSocket = null;
                 }
-                else 
+                else if (m_TrapSocket == null)
                 {
                     m_TrapSocket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
                     m_TrapSocket.Bind(new IPEndPoint(IPAddress.Any, TrapPort));
@@ -628,16 +641,30 @@ namespace Solderex.Core.Snmp.Engine
 
             // Convert data to a message
             MemoryStream memstream = new MemoryStream(Buffer, 0, length);
-            Message message = new Message(memstream);
-            // Trap PDU
-            SnmpV1Trap trap = (SnmpV1Trap)message.Pdu;
+            SnmpV1Trap trap = null;
+            try
+            {
+                Message message = new Message(memstream);
+                // Trap PDU, null for any other PDU
+                trap = message.Pdu as SnmpV1Trap;
+            }
+            catch (Exception)
+            {
+                // Unreadable datagram: skip it
+            }
 
             // Go and fire an event
-            FireTrapEvent(trap);
+            if (trap != null) FireTrapEvent(trap);
 
-            // Set up to receive again
+            // Set up to receive again, unless trap listening was switched off meanwhile
             endpoint = new IPEndPoint(IPAddress.Any, 0);
-            m_TrapSocket.BeginReceiveFrom(Buffer, 0, Buffer.Length, SocketFlags.None, ref endpoint, new System.AsyncCallback(OnReceiveFrom), Buffer);
+            try
+            {
+                socket.BeginReceiveFrom(Buffer, 0, Buffer.Length, SocketFlags.None, ref endpoint, new System.AsyncCallback(OnReceiveFrom), Buffer);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
         }
 
         /// <summary>

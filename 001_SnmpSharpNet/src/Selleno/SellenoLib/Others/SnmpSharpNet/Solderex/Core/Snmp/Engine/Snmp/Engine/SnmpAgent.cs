@@ -234,13 +234,10 @@ namespace Solderex.Core.Snmp.Engine
                 {
                     m_Disposed = true;
 
-                    // Close our socket if needed
+                    // Close our socket if needed, pulled out from underneath our async receiver
                     try 
                     {
-                        if (m_Socket != null) 
-                        {
-                            m_Socket.Close();
-                        }
+                        Stop();
                     } 
                     catch 
                     {}
