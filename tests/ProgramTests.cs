@@ -320,7 +320,13 @@ namespace SnmpDeviceSimulator.Tests
             Assert.True(form.Visible);
             var trayIcon = Field<NotifyIcon>(form, "_notifyIcon");
             Assert.True(trayIcon.Visible);
-            Close(form);
+
+            // Saved on Yes though no dump is selected
+            Select(Field<GlacialList>(form, "ListViewLoadedDumps"), -1);
+            Click(form, "ButtonRemoveAll_Click");
+            Assert.Equal(new[] { "Sample Router was modified,\nDo you want to save the modifications?." }, Answering(form.Close, DialogResult.Yes));
+            form.Dispose();
+            Assert.Contains("value=\"12\"", File.ReadAllText(Path.Combine(Dir, "Users", SimulatorTests.User, "SNMP Dumps", "SampleRouter.xml")));
             Assert.False(trayIcon.Visible);	// left visible, its finalizer hangs the ending process under Mono
         }
     }

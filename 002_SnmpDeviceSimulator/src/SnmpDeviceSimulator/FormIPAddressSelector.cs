@@ -303,6 +303,9 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 		{
 			try
 			{
+				System.Net.IPAddress address;
+				if (System.Net.IPAddress.TryParse(aHostName, out address))
+					return true;	// an address needs no (reverse) lookup
 				System.Net.Dns.GetHostEntry(aHostName);
 				return true;
 			}

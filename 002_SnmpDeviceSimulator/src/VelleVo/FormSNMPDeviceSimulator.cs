@@ -1536,8 +1536,9 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 		{
 			string current = Process.GetCurrentProcess().ProcessName;
 			Process[] processes = Process.GetProcessesByName( current );
-			// Mono names the other instances after itself ("mono-sgen"): add those whose command line runs this exe
-			List<Process> instances = new List<Process>( processes );
+			// Mono names the other instances after itself ("mono-sgen"), and may name this one so: take the mono
+			// processes whose command line runs this exe, and no other mono program
+			List<Process> instances = new List<Process>( current.StartsWith( "mono" ) ? new Process[0] : processes );
 			foreach ( Process other in Process.GetProcesses() )
 				if ( other.ProcessName.StartsWith( "mono" ) && RunsThisExe( other.Id ) )
 					instances.Add( other );
@@ -1864,7 +1865,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 		{
 			try
 			{
-				if(ListViewLoadedDumps.SelectedItems.Count==0)
+				if(ListViewLoadedDumps.Items.Count==0)
 					throw (new Exception("There is no any selected dump."));
 				TheSnmpDeviceSimulator.SaveDump(UserName, Category, Model);
 			}
