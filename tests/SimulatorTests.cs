@@ -88,6 +88,8 @@ namespace SnmpDeviceSimulator.Tests
             Assert.DoesNotContain(IP, simulator.IPAddresses);
             try
             {
+                simulator.SaveUserConfiguration(User);
+                Assert.Contains("IPAddress=\"127.0.0.1\"", File.ReadAllText(Path.Combine(Application.StartupPath, "Users", User, "Configuration.xml")));
                 Assert.True(simulator.StartSimulation(IP));
                 Assert.Contains("STRING: \"Sample router, simulated\"", Snmp("snmpget", "-v1 -c public 127.0.0.1 1.3.6.1.2.1.1.1.0"));
                 Assert.Contains("OID: .1.3.6.1.4.1.9999.1.1", Snmp("snmpget", "-v2c -c public 127.0.0.1 1.3.6.1.2.1.1.2.0"));
@@ -147,7 +149,7 @@ namespace SnmpDeviceSimulator.Tests
 
             var name = new SerializableSnmpVar { Syntax = SyntaxType.OCTETSTRING, Type = SnmpVarValueType.VALUESET, Probabilistic = true };
             name.Values.Add(new SNMPVarValue { StringValue = "never", Weight = 0 });
-            name.Values.Add(new SNMPVarValue { StringValue = "always", Weight = 100 });
+            name.Values.Add(new SNMPVarValue { StringValue = "always <\"on\"> & on", Weight = 100 });
             Assert.True(simulator.SetVarValue(User, Category, Model, "1.3.6.1.2.1.1.5.0", name));
             Assert.True(simulator.IsDumpModified(User, Category, Model));
             simulator.SaveDump(User, Category, Model);
@@ -164,7 +166,7 @@ namespace SnmpDeviceSimulator.Tests
             SerializableSnmpVar savedName = reloaded.GetSnmpVar(User, Category, Model, "1.3.6.1.2.1.1.5.0");
             Assert.True(savedName.Probabilistic);
             Assert.Equal(new[] { 0, 100 }, new[] { ((SNMPVarValue)savedName.Values[0]).Weight, ((SNMPVarValue)savedName.Values[1]).Weight });
-            Assert.Equal("always", ((SnmpDump)reloaded.SNMPDumps[User + "|" + Category + "|" + Model]).GetVar("1.3.6.1.2.1.1.5.0").Get.ToString());
+            Assert.Equal("always <\"on\"> & on", ((SnmpDump)reloaded.SNMPDumps[User + "|" + Category + "|" + Model]).GetVar("1.3.6.1.2.1.1.5.0").Get.ToString());
             NewSimulator();
         }
     }

@@ -62,10 +62,10 @@ namespace SnmpDeviceSimulator.Tests
             form.Show();
             form.Location = new Point(123, 77);
             form.Size = new Size(321, 234);
+            var restored = new RestoreFormSettings();	// another form's, with its own path, made while the first is open
+            Form again = NewForm(restored);
             form.Close();
 
-            var restored = new RestoreFormSettings();
-            Form again = NewForm(restored);
             restored.RegistryPath = path;
             again.Show();
             Assert.Equal(new Point(123, 77), again.Location);

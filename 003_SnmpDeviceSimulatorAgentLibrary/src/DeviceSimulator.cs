@@ -251,7 +251,8 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			doc.LoadXml("<JsSnmpDevices></JsSnmpDevices>");
 			foreach (string key in SNMPDevices.Keys)
 			{
-				if (key.StartsWith(User))
+				// Devices are keyed by IP: take those made from this user's dumps
+				if (SNMPDumps.ContainsKey(User+"|"+((SnmpDevice)SNMPDevices[key]).Category+"|"+((SnmpDevice)SNMPDevices[key]).Model))
 				{
 					Console.Out.WriteLine("[6]["+((SnmpDevice)SNMPDevices[key]).Category+", "+((SnmpDevice)SNMPDevices[key]).Model+"]");
 					XmlElement element=doc.CreateElement("JS_SNMP_Device");
@@ -748,6 +749,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			this.LoadIpAddressesThread.Start();
 			this.LoadUsersConfiguration();
 			this.LoadDumpCategories();
+			this.LoadIpAddressesThread.Join();	// the addresses are all there before any caller asks for one
 		}
 
 		#endregion

@@ -13,7 +13,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 
 		private string SingleValueAsXml()
 		{
-			return String.Format("<JSVALUE hexa=\"{0}\" value=\"{1}\"/>", ((SNMPVarValue)_Values[0]).Hexa?"1":"0", ((SNMPVarValue)_Values[0]).StringValue);
+			return String.Format("<JSVALUE hexa=\"{0}\" value=\"{1}\"/>", ((SNMPVarValue)_Values[0]).Hexa?"1":"0", System.Security.SecurityElement.Escape(((SNMPVarValue)_Values[0]).StringValue));
 		}
 		private string ValueSetAsXml()
 		{
@@ -21,7 +21,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			string ValueSet = "";
 			for (int Ctr = 0; Ctr < this._Values.Count; Ctr++)
 			{
-				ValueSet += String.Format("<JSVALUE hexa=\"{0}\" value=\"{1}\" weight=\"{2}\"/>", ((SNMPVarValue)_Values[Ctr]).Hexa?"1":"0", ((SNMPVarValue)_Values[Ctr]).StringValue, ((SNMPVarValue)_Values[Ctr]).Weight);
+				ValueSet += String.Format("<JSVALUE hexa=\"{0}\" value=\"{1}\" weight=\"{2}\"/>", ((SNMPVarValue)_Values[Ctr]).Hexa?"1":"0", System.Security.SecurityElement.Escape(((SNMPVarValue)_Values[Ctr]).StringValue), ((SNMPVarValue)_Values[Ctr]).Weight);
 			}
 			Xml += ValueSet + "</JSVALUESET>";
 			return Xml;

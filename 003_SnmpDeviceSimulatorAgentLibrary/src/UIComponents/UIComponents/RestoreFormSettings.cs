@@ -20,7 +20,7 @@ namespace Solderex.Tools.UIComponents
 	public class RestoreFormSettings : System.ComponentModel.Component, IExtenderProvider
 	{
 		private System.ComponentModel.Container components;
-		static string  m_RegPath;
+		string  m_RegPath;
 		string	m_subRegPath;
 		Registry_Root m_RegistryRoot;
 		Hashtable m_properties;
@@ -81,7 +81,7 @@ namespace Solderex.Tools.UIComponents
 		public RestoreFormSettings()
 		{
 			m_properties = new Hashtable();
-			m_RegistryRoot = Registry_Root.HKEY_LOCAL_MACHINE;
+			m_RegistryRoot = Registry_Root.HKEY_CURRENT_USER;
 			m_RegPath = @"Software\RestoreState\RestoreFormSettings";
 			m_bindedToForm = false;
 		}
@@ -106,7 +106,7 @@ namespace Solderex.Tools.UIComponents
 		/// Registry Root (HKEY_LOCAL_MACHINE, HKEY_CURRENT_USER, ...)
 		/// </summary>
 		[Category("RestoreFormSettings"),
-		DefaultValue(Registry_Root.HKEY_LOCAL_MACHINE),
+		DefaultValue(Registry_Root.HKEY_CURRENT_USER),
 		Description("Registry root to store path.")]
 		public Registry_Root RegistryRoot
 		{
