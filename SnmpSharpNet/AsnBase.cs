@@ -142,7 +142,7 @@ namespace Solderex.Core.Snmp.Engine
             if (bytesSize > 1)
             {
                 bytesSize--;
-                start = (byte)((byte)0x80 | (byte)bytesSize);
+                start = (byte)(0x80 | bytesSize);
                 s.WriteByte(start);
             }
             do
@@ -163,12 +163,10 @@ namespace Solderex.Core.Snmp.Engine
 
             if (length < 0x80)
             {
-                mask = (uint)0;
-                size = 0;
                 return 1;
             }
 
-            mask = (uint)0xFF000000;
+            mask = 0xFF000000;
             size = 4;
             while ((length & mask) == 0)
             {

@@ -81,7 +81,7 @@ namespace Solderex.Core.Snmp.Engine
                 try
                 {
                     m_Value[i] = Convert.ToUInt32(val);
-                    start = (int)index + 1;
+                    start = index + 1;
                 }
                 catch (FormatException fex)
                 {
@@ -107,7 +107,7 @@ namespace Solderex.Core.Snmp.Engine
         public override void Write(Stream aStream)
         {
             AsnWriteHeader(aStream, (byte)AsnTypes.ObjectId, this.Size);
-            EncodeSID(aStream, m_Value[0] * (uint)40 + m_Value[1]);
+            EncodeSID(aStream, m_Value[0] * 40 + m_Value[1]);
             for (int i = 2; i < m_Value.Length; i++)
             {
                 EncodeSID(aStream, m_Value[i]);
@@ -123,9 +123,9 @@ namespace Solderex.Core.Snmp.Engine
 
         private void EncodeSID(Stream s, long val)
         {
-            int len, shift;
+            int shift;
             byte mask = 0x0F;
-            for (shift = 28, len = 0; shift > 0; shift -= 7)
+            for (shift = 28; shift > 0; shift -= 7)
             {
                 if (((val >> shift) & mask) != 0)
                 {
@@ -135,8 +135,7 @@ namespace Solderex.Core.Snmp.Engine
             }
             for (; shift >= 0; shift -= 7)
             {
-                byte val1 = (byte)((byte)((val >> shift) & mask) | ((shift > 0) ? 0x80 : 0x00));
-                s.WriteByte(val1);
+                s.WriteByte((byte)(((val >> shift) & mask) | ((shift > 0) ? 0x80 : 0x00)));
                 mask = 0x7F;
             }
         }

@@ -132,8 +132,7 @@ namespace Solderex.Core.Snmp.Engine
 
         private String AsIpAddress()
         {
-            IPAddress tmp = (IPAddress)this;
-            return tmp.ToString();
+            return ((IPAddress)this).ToString();
         }
 
         /// <summary>

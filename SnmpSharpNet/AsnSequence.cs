@@ -117,9 +117,7 @@ namespace Solderex.Core.Snmp.Engine
                 {
                     return null;
                 }
-                AsnBase tmp = new AsnNull();
-                tmp = m_Children[aIndex] as AsnBase;
-                return tmp;
+                return m_Children[aIndex] as AsnBase;
             }
             set {
                 m_Children[aIndex] = value;
@@ -217,8 +215,7 @@ namespace Solderex.Core.Snmp.Engine
         {
             get
             {
-                AsnInteger oid = (AsnInteger)this[0];
-                return oid.Value;
+                return ((AsnInteger)this[0]).Value;
             }
         }
 
@@ -226,8 +223,7 @@ namespace Solderex.Core.Snmp.Engine
         {
             get
             {
-                AsnInteger oid = (AsnInteger)this[1];
-                return oid.Value;
+                return ((AsnInteger)this[1]).Value;
             }
             set { this[1] = new AsnInteger(value); }
         }
@@ -236,8 +232,7 @@ namespace Solderex.Core.Snmp.Engine
         {
             get
             {
-                AsnInteger oid = (AsnInteger)this[2];
-                return oid.Value;
+                return ((AsnInteger)this[2]).Value;
             }
             set { this[2] = new AsnInteger(value); }
         }
@@ -283,11 +278,9 @@ namespace Solderex.Core.Snmp.Engine
         {
             get 
             {
-                AsnBase temp = this[3];
-                AsnSequence temp2 = (AsnSequence) temp;
-                AsnSequence temp3 = (AsnSequence) temp2[0];
-                AsnInteger value = (AsnInteger)temp3[1];
-                return value.Value;
+                AsnSequence bindings = (AsnSequence)this[3];
+                AsnSequence firstBinding = (AsnSequence)bindings[0];
+                return ((AsnInteger)firstBinding[1]).Value;
             }
         }
     }

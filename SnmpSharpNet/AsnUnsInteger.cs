@@ -84,7 +84,7 @@ namespace Solderex.Core.Snmp.Engine
             {
                 i += 8;
             }
-            this.AsnWriteHeader(aStream, (byte)m_Type, (i >> 3) + 1);
+            this.AsnWriteHeader(aStream, m_Type, (i >> 3) + 1);
             for (; i >= 0; i -= 8)
             {
                 aStream.WriteByte((byte)((this.m_Value >> i) & 0xFF));

@@ -39,21 +39,17 @@ namespace Solderex.Core.Snmp.Engine
 		private AsnSequence getAsnSequence(Stream s)
 		{
 			AsnSequence asnTopSeq = new AsnSequence();
-			Object result = asnTopSeq.AsnReadHeader(s);
-			AsnSequence res = (AsnSequence)result;
-			return (res);
+			return (AsnSequence)asnTopSeq.AsnReadHeader(s);
 		}
 
 		private int getSNMPVersion(AsnSequence asnTopSeq)
 		{
-			int val = ((AsnInteger)asnTopSeq[0]).Value;
-			return (val);
+			return ((AsnInteger)asnTopSeq[0]).Value;
 		}
 
 		private String getCommunity(AsnSequence asnTopSeq)
 		{
-			String res = ((AsnOctets)asnTopSeq[1]).Value;
-			return (res);
+			return ((AsnOctets)asnTopSeq[1]).Value;
 		}
 
 		/// <summary>

@@ -149,9 +149,8 @@ namespace Solderex.Core.Snmp.Engine
         /// <returns>An IAsyncResult object that represents the asynchronous call.</returns>
         public IAsyncResult BeginSendResponse(Message aMessage, IPEndPoint aEndPoint, AsyncCallback aCallback, object aUserState)
         {
-            SendResponseDelegate func =  new SendResponseDelegate(SendResponse);
-            IAsyncResult ar = (IAsyncResult)func.BeginInvoke(aMessage, aEndPoint, aCallback, aUserState);
-            return (IAsyncResult)ar;                
+            SendResponseDelegate func = new SendResponseDelegate(SendResponse);
+            return func.BeginInvoke(aMessage, aEndPoint, aCallback, aUserState);
         }
 
         /// <summary>
@@ -192,9 +191,8 @@ namespace Solderex.Core.Snmp.Engine
         /// <returns>An IAsyncResult object that represents the asynchronous call.</returns>
         public IAsyncResult BeginSendTrap(SnmpV1Trap aTrap, IPEndPoint aEndPoint, AsyncCallback aCallback, object aUserState) 
         {
-            SendTrapDelegate func =  new SendTrapDelegate(SendTrap);
-            IAsyncResult ar = (IAsyncResult)func.BeginInvoke(aTrap, aEndPoint, aCallback, aUserState);
-            return (IAsyncResult)ar;                
+            SendTrapDelegate func = new SendTrapDelegate(SendTrap);
+            return func.BeginInvoke(aTrap, aEndPoint, aCallback, aUserState);
         }
 
         /// <summary>

@@ -197,7 +197,7 @@ namespace Solderex.Core.Snmp.Engine
             MemoryStream Stream = Receive(aTimeout);
 
             // Build a response
-            return (SnmpResponse)new Message(Stream).Pdu as SnmpResponse;
+            return (SnmpResponse)new Message(Stream).Pdu;
             
         }
         /// <summary>
@@ -211,7 +211,7 @@ namespace Solderex.Core.Snmp.Engine
             MemoryStream Stream = SendAndReceive(new GetRequest(Interlocked.Increment(ref m_Sequence) - 1, aBindings), ReadCommunity, aTimeout);
 
             // Build a response
-            return (SnmpResponse)new Message(Stream).Pdu as SnmpResponse;
+            return (SnmpResponse)new Message(Stream).Pdu;
             
         }
         /// <summary>
@@ -229,9 +229,8 @@ namespace Solderex.Core.Snmp.Engine
         /// <returns>An IAsyncResult object that represents the asynchronous call.</returns>
         public IAsyncResult BeginGet(VariableBindings aBindings, int aTimeout, AsyncCallback aCallback, object aUserState)
         {
-            GetDelegate func =  new GetDelegate(Get);
-            IAsyncResult ar = (IAsyncResult)func.BeginInvoke(aBindings, aTimeout, aCallback, aUserState);
-            return (IAsyncResult)ar;                
+            GetDelegate func = new GetDelegate(Get);
+            return func.BeginInvoke(aBindings, aTimeout, aCallback, aUserState);
         }
 
         /// <summary>
@@ -274,8 +273,7 @@ namespace Solderex.Core.Snmp.Engine
         public IAsyncResult BeginGet(int aTimeout, AsyncCallback aCallback, object aUserState)
         {
             GetAgainDelegate func = new GetAgainDelegate(Get);
-            IAsyncResult ar = (IAsyncResult)func.BeginInvoke(aTimeout, aCallback, aUserState);
-            return (IAsyncResult)ar;     
+            return func.BeginInvoke(aTimeout, aCallback, aUserState);
         }
         /// <summary>
         /// Sends an async get request to the SNMP agent.
@@ -290,8 +288,7 @@ namespace Solderex.Core.Snmp.Engine
             GetDelegate func = new GetDelegate(Get);
             VariableBindings vbs = new VariableBindings();
             vbs.Add(aBinding);
-            IAsyncResult ar = (IAsyncResult)func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
-            return (IAsyncResult)ar; 
+            return func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
         }
 
         /// <summary>
@@ -318,8 +315,7 @@ namespace Solderex.Core.Snmp.Engine
             GetDelegate func = new GetDelegate(Get);
             VariableBindings vbs = new VariableBindings();
             vbs.Add(new VariableBinding(aOid));
-            IAsyncResult ar = (IAsyncResult)func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
-            return (IAsyncResult)ar; 
+            return func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
         }
 
         /// <summary>
@@ -348,8 +344,7 @@ namespace Solderex.Core.Snmp.Engine
             GetDelegate func = new GetDelegate(Get);
             VariableBindings vbs = new VariableBindings();
             vbs.Add(new VariableBinding(aOid));
-            IAsyncResult ar = (IAsyncResult)func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
-            return (IAsyncResult)ar; 
+            return func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
         }
 
         /// <summary>
@@ -362,7 +357,7 @@ namespace Solderex.Core.Snmp.Engine
             // Go SNMP
             MemoryStream Stream = SendAndReceive(new GetNextRequest(Interlocked.Increment(ref m_Sequence) - 1, aBindings), ReadCommunity, aTimeout);
             // Parse the response
-            return (SnmpResponse)new Message(Stream).Pdu as SnmpResponse;            
+            return (SnmpResponse)new Message(Stream).Pdu;            
         }
 
         /// <summary>
@@ -381,8 +376,7 @@ namespace Solderex.Core.Snmp.Engine
         public IAsyncResult BeginGetNext(VariableBindings aBindings, int aTimeout, AsyncCallback aCallback, object aUserState)
         {
             GetNextDelegate func = new GetNextDelegate(this.GetNext);
-            IAsyncResult ar = func.BeginInvoke(aBindings, aTimeout, aCallback, aUserState);
-            return ar;                
+            return func.BeginInvoke(aBindings, aTimeout, aCallback, aUserState);
         }
 
         /// <summary>
@@ -425,8 +419,7 @@ namespace Solderex.Core.Snmp.Engine
             GetNextDelegate func = new GetNextDelegate(this.GetNext);
             VariableBindings vbs = new VariableBindings();
             vbs.Add(aBinding);
-            IAsyncResult ar = func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
-            return ar;                
+            return func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
         }
 
         /// <summary>
@@ -453,8 +446,7 @@ namespace Solderex.Core.Snmp.Engine
             GetNextDelegate func = new GetNextDelegate(this.GetNext);
             VariableBindings vbs = new VariableBindings();
             vbs.Add(new VariableBinding(aOid));
-            IAsyncResult ar = func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
-            return ar;                
+            return func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
         }
 
         /// <summary>
@@ -483,8 +475,7 @@ namespace Solderex.Core.Snmp.Engine
             GetNextDelegate func = new GetNextDelegate(this.GetNext);
             VariableBindings vbs = new VariableBindings();
             vbs.Add(new VariableBinding(aOid));
-            IAsyncResult ar = func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
-            return ar;                
+            return func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
         }
 
         /// <summary>
@@ -497,7 +488,7 @@ namespace Solderex.Core.Snmp.Engine
             // Go SNMP
             MemoryStream Stream = SendAndReceive(new SetRequest(Interlocked.Increment(ref m_Sequence) - 1, aBindings), WriteCommunity, aTimeout);
             // Build a response off the returned VariableBindings
-            return (SnmpResponse)new Message(Stream).Pdu as SnmpResponse;
+            return (SnmpResponse)new Message(Stream).Pdu;
         }
 
         /// <summary>
@@ -515,9 +506,8 @@ namespace Solderex.Core.Snmp.Engine
         /// <returns>An IAsyncResult object that represents the asynchronous call.</returns>
         public IAsyncResult BeginSet(VariableBindings aBindings, int aTimeout, AsyncCallback aCallback, object aUserState)
         {
-            SetDelegate func =  new SetDelegate(Set);
-            IAsyncResult ar = (IAsyncResult)func.BeginInvoke(aBindings, aTimeout, aCallback, aUserState);
-            return (IAsyncResult)ar;                
+            SetDelegate func = new SetDelegate(Set);
+            return func.BeginInvoke(aBindings, aTimeout, aCallback, aUserState);
         }
 
         /// <summary>
@@ -558,8 +548,7 @@ namespace Solderex.Core.Snmp.Engine
             SetDelegate func = new SetDelegate(Set);
             VariableBindings vbs = new VariableBindings();
             vbs.Add(aBinding);
-            IAsyncResult ar = (IAsyncResult)func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
-            return (IAsyncResult)ar; 
+            return func.BeginInvoke(vbs, aTimeout, aCallback, aUserState);
         }
         /// <summary>
         /// Version of the SNMP protocol to use.

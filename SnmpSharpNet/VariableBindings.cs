@@ -99,12 +99,10 @@ namespace Solderex.Core.Snmp.Engine
         internal class VariableBindingEnumerator : System.Collections.IEnumerator
         {
             private System.Collections.IEnumerator baseEnumerator;
-            private System.Collections.IEnumerable temp;
 
             public VariableBindingEnumerator(VariableBindings mappings)
             {
-                this.temp = (IEnumerable)(mappings);
-                this.baseEnumerator = temp.GetEnumerator();
+                this.baseEnumerator = ((IEnumerable)mappings).GetEnumerator();
             }
 
             public VariableBinding Current
