@@ -46,14 +46,14 @@ namespace SnmpDeviceSimulator.Tests
             DeviceSimulator simulator = NewSimulator();
             Assert.Equal(new[] { User }, new ArrayList(simulator.Users.Keys).ToArray());
             Assert.Contains(IP, simulator.IPAddresses);
-            Assert.Equal(new ArrayList { IP }, simulator.getIPAddresses(User));
+            Assert.Equal(new ArrayList { IP }, simulator.GetUserIPAddresses(User));
             Assert.Equal("SampleRouter.xml", simulator.GetFileName(Category, Model));
 
             Assert.True(simulator.LoadSNMPDump(User, Category, Model, true));
             Assert.False(simulator.LoadSNMPDump(User, Category, Model, true));
             Assert.Equal(new ArrayList { User + "|" + Category + "|" + Model }, simulator.GetLoadedSNMPDumps(User));
             Assert.True(File.Exists(Path.Combine(Application.StartupPath, "Users", User, "SNMP Dumps", "SampleRouter.xml")));
-            simulator.UnloadSNPDump(User, Category, Model);
+            simulator.UnloadSNMPDump(User, Category, Model);
             Assert.Empty(simulator.LoadedSNMPDumps);
 
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());

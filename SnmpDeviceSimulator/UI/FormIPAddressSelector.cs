@@ -236,24 +236,24 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 
 		public bool[] GetSNMPVersion()
 		{
-			bool[] auxiliar = new bool[2];
-			auxiliar[0] = V1checkBox.Checked;
-			auxiliar[1] = V2checkBox.Checked;
-			return auxiliar;
+			bool[] versions = new bool[2];
+			versions[0] = V1checkBox.Checked;
+			versions[1] = V2checkBox.Checked;
+			return versions;
 		}
 
 		public ArrayList GetIPAddresses()
 		{
-			ArrayList aux = new ArrayList();
+			ArrayList addresses = new ArrayList();
 			if (RadioButtonManualSelection.Checked)
 			{
 				foreach (ListViewItem it in ListViewIPAddresses.Items)
 					if (it.Checked)
-						aux.Add(it.SubItems[0].Text);
+						addresses.Add(it.SubItems[0].Text);
 			}
 			else
-				aux.Add(AddressControlSingleIP.Text);
-			return aux;
+				addresses.Add(AddressControlSingleIP.Text);
+			return addresses;
 		}
 
 		public DialogResult Show(System.Collections.Generic.List<string> IPAddresses)

@@ -1379,7 +1379,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 			_picBoxHelp.SizeMode = PictureBoxSizeMode.StretchImage;
 			_picBoxHelp.TabIndex = 20;
 			_picBoxHelp.TabStop = false;
-			_picBoxHelp.Click += new EventHandler(pictureBox1_Click);
+			_picBoxHelp.Click += new EventHandler(_picBoxHelp_Click);
 			//
 			// _btnSaveConfiguration
 			//
@@ -1543,7 +1543,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 				if ( other.ProcessName.StartsWith( "mono" ) && RunsThisExe( other.Id ) )
 					instances.Add( other );
 			processes = instances.ToArray();
-			if (  processes.Length > 1 && EnforceManyInstances( args ) )
+			if (  processes.Length > 1 && EnforceSingleInstance( args ) )
 			{
 				MessageBox.Show("You cannot have more than one Solderex Xian SNMP Device Simulator running simultaneously.",
 					"Error", MessageBoxButtons.OK, MessageBoxIcon.Error );
@@ -1622,7 +1622,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 			return ( Array.IndexOf(args, "not_verify_max_devices") < 0 );
 		}
 
-		static bool EnforceManyInstances( string[] args )
+		static bool EnforceSingleInstance( string[] args )
 		{
 			return ( Array.IndexOf(args, "enforce_many_instances") < 0 );
 		}
@@ -1680,11 +1680,11 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 			ListViewLoadedDumps.Items.Clear();
 			foreach(string Dump in Dumps)
 			{
-				string[] Category_Model_Name = Dump.Split('|');
-				if(Category_Model_Name[0]==UserName)
+				string[] User_Category_Model = Dump.Split('|');
+				if(User_Category_Model[0]==UserName)
 				{
-					GLItem temp				 = ListViewLoadedDumps.Items.Add(Category_Model_Name[1]);
-					temp.SubItems[1].Text	 = Category_Model_Name[2];
+					GLItem temp				 = ListViewLoadedDumps.Items.Add(User_Category_Model[1]);
+					temp.SubItems[1].Text	 = User_Category_Model[2];
 				}
 			}
 		}
@@ -1788,7 +1788,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 				// Force GUI drawing
 				Application.DoEvents();
 
-				#region inicia barra de progreso
+				#region progress bar
 				pb.Maximum   = TheDump.FileOIDsCount;
 				pb.Value     = 0;
 				while(pb.Value<pb.Maximum)
@@ -1824,7 +1824,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 		{
 			if(!TheSnmpDeviceSimulator.IsDumpInUse(Category, Model))
 			{
-				TheSnmpDeviceSimulator.UnloadSNPDump(UserName, Category, Model);
+				TheSnmpDeviceSimulator.UnloadSNMPDump(UserName, Category, Model);
 				GLItem temp            = (GLItem)ListViewLoadedDumps.SelectedItems[0];
 				ListViewLoadedDumps.Items.Remove(ListViewLoadedDumps.Items.FindItemIndex(temp));
 			}
@@ -1833,7 +1833,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 					"Please remove all devices before unload the SNMP Dump.");
 		}
 
-		void SyncronizeDumpsInfo()
+		void SynchronizeDumpsInfo()
 		{
 			Console.Out.WriteLine( "[6]Updating Device Models list for: " + ComboBoxCategory.Items[ComboBoxCategory.SelectedIndex]);
 			Hashtable Models = (Hashtable)TheSnmpDeviceSimulator.SNMPDumpCategories[ComboBoxCategory.Items[ComboBoxCategory.SelectedIndex]];
@@ -2066,9 +2066,9 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 			for(int i=ComboBoxOID.Items.Count-1;i>=0;i--)
 			{
 				XmlElement RecentOID = Doc.CreateElement("OID");
-				XmlAttribute Atribute = Doc.CreateAttribute("value");
-				Atribute.Value = (string)ComboBoxOID.Items[i];
-				RecentOID.Attributes.Append(Atribute);
+				XmlAttribute ValueAttribute = Doc.CreateAttribute("value");
+				ValueAttribute.Value = (string)ComboBoxOID.Items[i];
+				RecentOID.Attributes.Append(ValueAttribute);
 				OIDsList.AppendChild(RecentOID);
 			}
 			Doc.Save(ApplicationPath + "/RecentOIDs");
@@ -2140,7 +2140,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 
 		private void ComboBoxCategory_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
-			SyncronizeDumpsInfo();
+			SynchronizeDumpsInfo();
 		}
 
 		private void ButtonAddDeviceDump_Click(object sender, System.EventArgs e)
@@ -2628,7 +2628,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
                         LoadSNMPDump(Category, Model);
                     if (!TheSnmpDeviceSimulator.SNMPDevices.ContainsKey(IPAddress))
                     {
-                        if (TheSnmpDeviceSimulator.GetIPAddress(IPAddress))
+                        if (TheSnmpDeviceSimulator.IsIPAddressFree(IPAddress))
                         {
                                 if (AddDevice(Category, Model, IPAddress, Community, Status, new bool[2] { true, true }) 
                                     && Status == RUNNING)
@@ -2693,7 +2693,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 				}
 				else
 				{
-					TheSnmpDeviceSimulator.UnloadSNPDump(UserName, Category, Model);
+					TheSnmpDeviceSimulator.UnloadSNMPDump(UserName, Category, Model);
 					TheSnmpDeviceSimulator.RemoveSNMPDump(Category, Model);
 					RefreshAvailableDumpsList();
 					RefreshLoadedDumpsList();
@@ -2701,7 +2701,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
 			}
 		}
 
-		private void pictureBox1_Click(object sender, EventArgs e)
+		private void _picBoxHelp_Click(object sender, EventArgs e)
 		{
 			System.Diagnostics.Process.Start(Path.Combine(ApplicationPath, "solderex device simulator manual.chm"));
 		}

@@ -238,7 +238,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.UI
                   throw new System.Exception("Please insert a valid numeric input.");
 
                ulong nValue = System.UInt64.Parse(TextBoxValue.Text);
-               if (nValue >= (System.UInt64)0)
+               if (nValue >= 0)
                {
                   ErrorProviderValue.SetError(TextBoxValue, "");
                   ButtonAccept.Enabled = true;

@@ -128,7 +128,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			{return _SNMPDumpsCacheFolder;}
 		}
 
-		public ArrayList getIPAddresses(string User)
+		public ArrayList GetUserIPAddresses(string User)
 		{
 			if (!Users.ContainsKey(User))
 			{
@@ -327,7 +327,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 			return this.LoadSNMPDump(User, (string)models[Model], Category, Model, AutoLoad);
 		}
 
-		public void UnloadSNPDump (string User, string Category, string Model)
+		public void UnloadSNMPDump (string User, string Category, string Model)
 		{
 			if (!Users.ContainsKey(User))
 			{
@@ -363,7 +363,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 					}
 					if (node!=null)
 						doc.FirstChild.RemoveChild(node);
-					//Guardar archivo.
+					//Save the file.
 					doc.Save(CategoriesXmlPath);
 				}
 				//Remove category if there are no Dumps
@@ -465,7 +465,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 				return false;
 			}
 			Console.Out.WriteLine(String.Format("[2]Adding device User: {0}, Category: {1}, Model{2}, IP: {3}",User,Category,Model,IP));
-			if ((SNMPDumps.ContainsKey(User+"|"+Category+"|"+Model)) && (this.GetIPAddress(IP)))
+			if ((SNMPDumps.ContainsKey(User+"|"+Category+"|"+Model)) && (this.IsIPAddressFree(IP)))
 			{
 				IPAddress address=IPAddress.Parse(IP);
 				SnmpDevice device=new SnmpDevice(address,(SnmpDump)SNMPDumps[User+"|"+Category+"|"+Model],CommunityString,Category,Model,VersionSupport);
@@ -505,7 +505,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 				return "";
 		}
 
-		public bool GetIPAddress(string IP)
+		public bool IsIPAddressFree(string IP)
 		{
 			return (_IPAddresses.Contains(IP));
 		}

@@ -28,8 +28,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 		}
 		private string ValueRangeAsXml()
 		{
-			string Xml = String.Format("<JSVALUERANGE low=\"{0}\" high=\"{1}\" type=\"{2}\" average=\"{3}\" variation=\"{4}\" count=\"{5}\"/>",this._Low, this._High, (int)this._RangeType, this._Average, this._Variation, this._Count);
-			return Xml;
+			return String.Format("<JSVALUERANGE low=\"{0}\" high=\"{1}\" type=\"{2}\" average=\"{3}\" variation=\"{4}\" count=\"{5}\"/>",this._Low, this._High, (int)this._RangeType, this._Average, this._Variation, this._Count);
 		}
 		private string VarAsXmlElement()
 		{
@@ -68,8 +67,7 @@ namespace Solderex.Tools.SnmpDeviceSimulator.DataStructures
 		{
 			if (hex.Length > 2 || hex.Length <= 0) 
 				throw new ArgumentException("hex must be 1 or 2 characters in length");
-			byte newByte = byte.Parse(hex, System.Globalization.NumberStyles.HexNumber);
-			return newByte;
+			return byte.Parse(hex, System.Globalization.NumberStyles.HexNumber);
 		}
 		private SNMPVarValue GetSingleVarValue(XmlElement Value)
 		{

@@ -12,7 +12,7 @@ namespace SnmpDeviceSimulatorLibrary.Solderex.Tools.SnmpDeviceSimulator.Utilitie
 		private static PerformanceCounter _performanceCount;	//The object that conducts the counter.
 		private static long _lastCounter;
 		private static long _currentCounter;
-		private static System.Timers.Timer DemoTimer;
+		private static System.Timers.Timer TickTimer;
 
 
 		static SNMPDeviceSimulatorPerfCounter()
@@ -40,9 +40,9 @@ namespace SnmpDeviceSimulatorLibrary.Solderex.Tools.SnmpDeviceSimulator.Utilitie
 			_currentCounter = 0;
 			_lastCounter = 0;
 
-			DemoTimer = new System.Timers.Timer(1000);
-			DemoTimer.Elapsed += new ElapsedEventHandler(OnTick);
-			DemoTimer.Enabled = true;
+			TickTimer = new System.Timers.Timer(1000);
+			TickTimer.Elapsed += new ElapsedEventHandler(OnTick);
+			TickTimer.Enabled = true;
 		}
 
 		private static void OnTick(object source, ElapsedEventArgs e)
