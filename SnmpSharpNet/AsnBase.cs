@@ -5,7 +5,7 @@ namespace Solderex.Core.Snmp.Engine
 {
 
 	/// <summary>
-	/// Summary description for AsnObject.
+	/// Summary description for AsnBase.
 	/// </summary>
     public abstract class AsnBase
     {

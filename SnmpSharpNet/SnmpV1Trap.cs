@@ -5,7 +5,7 @@ using System.IO;
 namespace Solderex.Core.Snmp.Engine
 {
     /// <summary>
-    /// Summary description for SnmpTrapV1.
+    /// Summary description for SnmpV1Trap.
     /// </summary>
     /// <remarks>
     /// This is a class for handling the Ans.1 datastructure in a strongly typed manner.

@@ -8,7 +8,7 @@ using Solderex.Tools.UIComponents;
 namespace Solderex.Tools.SnmpDeviceSimulator.UI
 {
 	/// <summary>
-	/// Summary description for FormIpAddressSelector.
+	/// Summary description for FormIPAddressSelector.
 	/// </summary>
 	public class FormIPAddressSelector : System.Windows.Forms.Form
 	{
